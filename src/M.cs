@@ -162,6 +162,11 @@ public class M : MonoBehaviour
                 camM.SetActive(false);
             }
         }
+        else if (Input.GetKeyUp(KeyCode.V))
+        {
+            VR = !VR;
+            ManageVR();
+        }
     }
 
     private void ArbiterBallPosession()
