@@ -98,6 +98,8 @@ public class FirstPersonController : MonoBehaviour {
                     M.heightOfJump[player] = groundRay.distance;
                 }
                 keyDownTime = 0;
+                // Cleared by the release only, so the other player's idle keys don't end this hold.
+                M.pushField = false;
             } else if (Input.GetKey(M.fireButton[player]) || Input.GetKey(M.fireKey[player]))
             {
                 keyDownTime += Time.deltaTime;
@@ -105,9 +107,6 @@ public class FirstPersonController : MonoBehaviour {
                 {
                     M.pushField = true;
                 }
-            }else 
-            {
-                M.pushField = false;
             }
         }
             
