@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class Arena
 {
-    public static int frame;
+    static int frame;
 
     const int groundLayer = 8;
     const float planetRadius = 300f;
@@ -265,7 +265,7 @@ public static class Arena
     /// <summary>
     /// The screen of this console host in one line.
     /// </summary>
-    public static string Status()
+    static string Status()
     {
         string status =
             $"frame={frame} score={GUILayout.lastLabel} ball={At("Ball")} car0={At("Car0")} car1={At("Car1")} " +

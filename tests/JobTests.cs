@@ -11,7 +11,7 @@ using Xunit;
 public class JobTests
 {
     // A new program start: statics as the game begins with them, then the arena built.
-    public static void Start()
+    internal static void Start()
     {
         M.score = 0;
         M.lastHold = 0;
@@ -23,19 +23,19 @@ public class JobTests
         Arena.Build();
     }
 
-    public static Transform Find(string name) => GameObject.Find(name).transform;
-    public static Rigidbody Body(string name) => GameObject.Find(name).GetComponent<Rigidbody>();
+    internal static Transform Find(string name) => GameObject.Find(name).transform;
+    internal static Rigidbody Body(string name) => GameObject.Find(name).GetComponent<Rigidbody>();
 
     // Puts the ball where the car's field holds it: 3 ahead and 1 up.
-    public static void BallToField(string car)
+    internal static void BallToField(string car)
     {
         Find("Ball").position = Find(car).position + Find(car).forward * 3 + Find(car).up;
     }
 
     // Each car has three sources, made in the order drive, turn, fire.
-    public static AudioSource Sound(int car, int source) => GameObject.FindObjectsOfType<AudioSource>()[car * 3 + source];
+    internal static AudioSource Sound(int car, int source) => GameObject.FindObjectsOfType<AudioSource>()[car * 3 + source];
 
-    public static float Height(string name) =>
+    internal static float Height(string name) =>
         (Find(name).position - Find("Middle").position).magnitude - 300f;
 
     [Fact]

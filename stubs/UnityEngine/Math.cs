@@ -152,12 +152,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random source = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            source = new System.Random(seed);
-        }
+        static readonly System.Random source = new System.Random();
 
         // Integers leave out the maximum, floats include it.
         public static int Range(int min, int max) => min < max ? source.Next(min, max) : min;
