@@ -62,7 +62,8 @@ public static class Arena
         middle.AddComponent<SphereCollider>().radius = planetRadius;
         middle.AddComponent<GravityAttractor>().groundedMask = 1 << groundLayer;
 
-        GameObject ball = Make("Ball", Surface(0, 2.5f));
+        // A little off the cars' line: with the ball exactly behind a car, Rotofoil picks no turn.
+        GameObject ball = Make("Ball", Surface(0, 2.5f) + new Vector3(0.3f, 0, 0));
         Rigidbody ballBody = ball.AddComponent<Rigidbody>();
         ballBody.mass = 0.5f;
         ballBody.drag = 1f;

@@ -150,9 +150,8 @@ public class JobTests
     {
         Start();
         Find("Car0").position = Arena.Surface(115, 0f);
-        Arena.Play("60");
         BallToField("Car0");
-        Arena.Play("30");
+        Arena.Play("60");
         Arena.Play("1 left ctrl");
         Arena.Play("50");
         Assert.Equal(1, M.score);
