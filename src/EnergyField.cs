@@ -41,7 +41,7 @@ public class EnergyField : MonoBehaviour
                     // Humans shoot along the line from car to ball, bots straight ahead.
                     ball.AddForce((ball.position - transform.position).normalized * pushForce * Time.fixedDeltaTime);
                 }
-                rb.AddForce(transform.position - transform.forward * pushForce*10);
+                rb.AddForce(-transform.forward * pushForce*10 * Time.fixedDeltaTime);
                 M.shot[player] = false;
                 M.holdsBall[player] = 0;
                 M.ballInDistance[player] = 0f;

@@ -137,10 +137,12 @@ public class JobTests
         Start();
         BallToField("Car0");
         Arena.Play("30");
+        float before = Body("Car0").velocity.z;
         Arena.Play("1 left ctrl");
         Arena.Play("0");
         Assert.True(Body("Ball").velocity.z > 20f);
-        Assert.True(Body("Car0").velocity.z < -20f);
+        // A recoil, not a hurl: the ball's push, ten times, on a car five hundred times heavier.
+        Assert.InRange(Body("Car0").velocity.z - before, -1f, -0.5f);
         Assert.Equal(0, M.holdsBall[0]);
         Assert.True(Sound(0, 2).isPlaying);
     }
