@@ -91,7 +91,10 @@ public static class Arena
         rig.AddComponent<VRControl>();
         rig.SetActive(false);
         Set(m, "XRRig", rig);
-        Make("VRScore", Surface(0, 20f)).AddComponent<TextMesh>();
+        // Off at start, as VRControl's SetActive(true) expects, so the score shows only in VR.
+        GameObject score = Make("VRScore", Surface(0, 20f));
+        score.AddComponent<TextMesh>();
+        score.SetActive(false);
 
         Transform[] bound = new Transform[4];
         for (int i = 0; i < bound.Length; i++)

@@ -8,7 +8,8 @@ public class VRControl : MonoBehaviour {
 
     void Start () {
         VRRig = GameObject.Find("XRRig").transform;
-        GameObject score = GameObject.Find("VRScore");
+        // The score starts inactive, which Find skips, so it is looked up among all text meshes.
+        GameObject score = System.Array.Find(Resources.FindObjectsOfTypeAll<TextMesh>(), t => t.name == "VRScore").gameObject;
         score.SetActive(true);
         VRScore = score.GetComponent<TextMesh>();
         VRScore.text = "0";

@@ -47,6 +47,14 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() =>
             all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+
+        internal IEnumerable<T> Components<T>() => components.OfType<T>();
+    }
+
+    public static class Resources
+    {
+        // The stand-in loads no assets, so this is every object of the scene, active or not.
+        public static T[] FindObjectsOfTypeAll<T>() => GameObject.all.SelectMany(g => g.Components<T>()).ToArray();
     }
 
     public class Component
