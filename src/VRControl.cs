@@ -40,7 +40,7 @@ public class VRControl : MonoBehaviour {
             VRRig.Translate(-XmovementInput * Time.deltaTime, hBoost * Time.deltaTime, -ZmovementInput * Time.deltaTime);
         }
 
-        // Not scaled by deltaTime, so the turn rate depends on frame rate.
-        VRRig.Rotate(0f, Input.GetAxis("Debug Horizontal"), 0f);
+        // 60 degrees a second at full deflection, whatever the frame rate.
+        VRRig.Rotate(0f, Input.GetAxis("Debug Horizontal") * 60f * Time.deltaTime, 0f);
 	}
 }

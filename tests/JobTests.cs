@@ -248,8 +248,8 @@ public class JobTests
         Assert.Equal("3", Find("VRScore").GetComponent<TextMesh>().text);
         Assert.Equal(-0.5f, Find("XRRig").position.x, 2);
         Assert.Equal(Arena.Surface(0, 10.5f).y, Find("XRRig").position.y, 2);
-        Arena.Play("1 Debug Horizontal=45");
-        Assert.Equal(45f, Find("XRRig").rotation.eulerAngles.y, 1);
+        Arena.Play("25 Debug Horizontal=1");
+        Assert.Equal(30f, Find("XRRig").rotation.eulerAngles.y, 1);
 
         Arena.Play("1 v");
         Assert.False(XRSettings.enabled);
