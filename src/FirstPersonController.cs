@@ -62,11 +62,11 @@ public class FirstPersonController : MonoBehaviour {
         }
 
         RaycastHit groundRay;
-        // On a miss the hit distance stays 0, which the check below counts as grounded.
-        Physics.Raycast(new Ray(transform.position, -transform.up), out groundRay, 5, groundedMask);
+        // A miss leaves the hit distance 0, so only a hit can count as grounded.
+        bool groundHit = Physics.Raycast(new Ray(transform.position, -transform.up), out groundRay, 5, groundedMask);
         
         //grounded check
-        if (groundRay.distance < 1.3f)
+        if (groundHit && groundRay.distance < 1.3f)
         {
             M.grounded[player] = true;
         }

@@ -91,9 +91,10 @@ namespace UnityEngine
                 Vector3 fromCentre = ray.origin - sphere.transform.position;
                 float b = Vector3.Dot(fromCentre, ray.direction);
                 float c = Vector3.Dot(fromCentre, fromCentre) - sphere.radius * sphere.radius;
-                // A ray that starts inside a collider doesn't hit it.
-                if (c < 0 || b * b - c < 0) continue;
-                float distance = -b - Mathf.Sqrt(b * b - c);
+                // A ray that starts inside a collider doesn't hit it; one that starts on its
+                // surface, within rounding, as a resting body does, hits it at 0.
+                if (fromCentre.magnitude < sphere.radius - 0.001f || b * b - c < 0) continue;
+                float distance = c < 0 ? 0f : -b - Mathf.Sqrt(b * b - c);
                 if (distance >= 0 && distance <= maxDistance && (!hit || distance < hitInfo.distance))
                 {
                     hitInfo.distance = distance;
