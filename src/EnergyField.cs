@@ -27,8 +27,8 @@ public class EnergyField : MonoBehaviour
     {
         // The anchor sits 3 units ahead of and 1 unit above the car; the field only acts within 3
         // units of it.
-        Vector3 forward = (transform.position + transform.forward * forceAnchor + transform.up) - ball.transform.position;
-        if (Mathf.Abs(forward.magnitude) < 3)
+        Vector3 toAnchor = (transform.position + transform.forward * forceAnchor + transform.up) - ball.transform.position;
+        if (Mathf.Abs(toAnchor.magnitude) < 3)
         {
             if (M.shot[player])
             {
@@ -84,8 +84,7 @@ public class EnergyField : MonoBehaviour
                         holdingForce = 1f;
                     }
                 }
-                Vector3 velocity = forward;
-                ball.AddForce(velocity * attractMod * holdingForce * Time.fixedDeltaTime);
+                ball.AddForce(toAnchor * attractMod * holdingForce * Time.fixedDeltaTime);
                 if(ball.velocity.magnitude > 30)
                 {
                     // Caps a held ball's speed: above 30 it loses a fifth each physics step.
