@@ -22,9 +22,8 @@ public class GravityAttractor : MonoBehaviour
     {
         // Up is the direction from the middle to the body, so the field surface curves around that
         // point.
-        var gravityUp = (body.position - middle.transform.position).normalized;
+        var gravityUp = (body.position - middle.position).normalized;
         RaycastHit rayHit;
-        rayHit = new RaycastHit();
         
         if(isGravitating)
         { 
