@@ -74,7 +74,7 @@ public class Ball : MonoBehaviour
         if (M.restart > 0)
         {
             M.restart--;
-            GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+            rb.velocity = Vector3.zero;
             transform.position = startPos;
         }
     }
