@@ -89,10 +89,10 @@ public class M : MonoBehaviour
         heightOfJump = new float[numberOfPlayers];
 
         // The goal arrays follow player index: goalWidth[0] is the goal player 1 shoots at.
-        goalWidth = new float[2];
+        goalWidth = new float[numberOfPlayers];
         goalWidth[0] = 6.5f;
         goalWidth[1] = 6.5f;
-        goalHeight = new float[2];
+        goalHeight = new float[numberOfPlayers];
         goalHeight[0] = 0f;
         goalHeight[1] = 0f;
 
